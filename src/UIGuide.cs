@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using DG.Tweening;
-using ZALMEFEN;
+using FYUI;
 using System.Collections;
 
 /// <summary>

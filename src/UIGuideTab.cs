@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ZALMEFEN;
+using FYUI;
 
 /// <summary>
 /// Guide tab that is greyed out and cannot be pressed until its guide is unlocked. Index 0 is the

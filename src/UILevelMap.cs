@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ZALMEFEN;
+using FYUI;
 using GameToolkit.Localization;
 
 /// <summary>

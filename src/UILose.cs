@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ZALMEFEN;
+using FYUI;
 
 /// <summary>
 /// Defeat popup. Restart and return go through the game screen so that its own cleanup runs.

@@ -1,5 +1,5 @@
 using GalroLin;
-using ZALMEFEN;
+using FYUI;
 using GameToolkit.Localization;
 using System.Collections;
 using UnityEngine;

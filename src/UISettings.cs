@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameToolkit.Localization;
 using System.Collections;
-using ZALMEFEN;
+using FYUI;
 /// <summary>
 /// 声音设置界面
 /// </summary>

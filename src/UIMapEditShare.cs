@@ -1,0 +1,5 @@
+// PLACEHOLDER (issue 4): compile-only, every member throws.
+public partial class UIMapEdit
+{
+    private void DoShare() { throw new System.NotImplementedException(); }
+}

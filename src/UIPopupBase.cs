@@ -1,0 +1,6 @@
+namespace FYUI
+{
+    public class UIPopupBase : UIBase
+    {
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for Unity's WWW: a real HTTP GET, off the main thread, through Player's URL mapping.
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction
+    {
+        static readonly HttpClient client = new HttpClient();
+        readonly Task<string> request;
+
+        public WWW(string url)
+        {
+            request = client.GetStringAsync(Player.Map(url));
+        }
+
+        public override bool keepWaiting { get { return !request.IsCompleted; } }
+        public bool isDone { get { return request.IsCompleted; } }
+        public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
+        public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on an empty scene with its own saved data.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected EngineTest()
+    {
+        Player.Reset();
+        Player.persistentDataPath = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid());
+    }
+
+    public void Dispose()
+    {
+        Player.Reset();
+    }
+
+    protected static T Make<T>(string name = "obj") where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+}
