@@ -14,6 +14,7 @@ public abstract class EngineTest : IDisposable
     {
         Player.Reset();
         Player.persistentDataPath = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid());
+        GameToolkit.Localization.Localization.Instance.CurrentLanguage = SystemLanguage.English;
     }
 
     public void Dispose()
@@ -25,4 +26,10 @@ public abstract class EngineTest : IDisposable
     {
         return new GameObject(name).AddComponent<T>();
     }
+}
+
+public class EnableCounter : MonoBehaviour
+{
+    public int count;
+    void OnEnable() { count++; }
 }
