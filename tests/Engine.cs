@@ -12,6 +12,7 @@ public abstract class EngineTest : IDisposable
 {
     protected EngineTest()
     {
+        Game.Instance()?.Destroy();
         Player.Reset();
         Player.persistentDataPath = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid());
         GameToolkit.Localization.Localization.Instance.CurrentLanguage = SystemLanguage.English;

@@ -75,6 +75,7 @@ public static class Scene
                 tab.gameObject.AddComponent<Toggle>();
                 Child(tab, "ImageMask");
                 Player.AddAsset("GuideMovie/guideVideo_" + i, new VideoClip());
+                Player.AddAsset("LevelMovie/levelVideo_" + i, new VideoClip());
             }
         });
         Prefab<UISettings>("UI/UISettings");
@@ -85,6 +86,7 @@ public static class Scene
         {
             m.inputStar3.text = "5";
             m.inputStar2.text = "8";
+            m.gameObject.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
         });
         Prefab<UIShop>("UI/UIShop", s =>
         {
