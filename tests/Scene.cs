@@ -93,6 +93,7 @@ public static class Scene
             s.itemRemoveAds = Child<UIShopPurchaseItem>(s, "itemRemoveAds");
             s.itemRemoveAds.m_ProductID = "remove_ads";
             Fill(s.itemRemoveAds);
+            s.itemRemoveAds.ImageBuyed.SetActive(false);
         });
         foreach (var t in new[] { UIType.UIToastBox, UIType.UIConfirm, UIType.UIShopTip })
             Prefab<UIMessageBox>("UI/" + t);

@@ -103,13 +103,16 @@ namespace UnityEngine
         // added becomes an asset: its tree leaves the scene and runs no lifecycle.
         public static void AddAsset(string path, Object asset)
         {
-            if (asset is GameObject go) MakeAsset(go);
+            if (asset is GameObject go)
+            {
+                go.SetActiveRaw(true);
+                MakeAsset(go);
+            }
             assets[path] = asset;
         }
         static void MakeAsset(GameObject go)
         {
             go.isAsset = true;
-            go.SetActiveRaw(true);
             objects.Remove(go);
             foreach (var c in go.components) behaviours.Remove(c as Behaviour);
             foreach (var child in go.transform.children) MakeAsset(child.gameObject);
