@@ -71,7 +71,8 @@ public class GameLogger : MonoBehaviour
         {
             // Sync messages appear only while the sync loading UI is open, so background syncs
             // stay silent.
-            if(FYUI.UIManager.GetUI(FYUI.UIType.UILoaddingSync).IsOpen)
+            FYUI.UIBase ui = FYUI.UIManager.GetUI(FYUI.UIType.UILoaddingSync);
+            if(ui != null && ui.IsOpen)
             {
                 Instance.GameLog(s);
             }

@@ -68,6 +68,11 @@ public class UISettings : UIPopupBase
 
     public void OnSyncData()
     {
+        if (AWSSDK.Examples.CognitoSyncManagerSample.Instance.isLogInGame)
+        {
+            UIManager.OpenUI(UIType.UILoaddingSync, CanvasType.LayerMsg);
+            AWSSDK.Examples.CognitoSyncManagerSample.Instance.SynchronizeOnConnectivity();
+        }
     }
 
     public override void Close()

@@ -16,6 +16,7 @@ public abstract class EngineTest : IDisposable
         Player.Reset();
         Player.persistentDataPath = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid());
         GameToolkit.Localization.Localization.Instance.CurrentLanguage = SystemLanguage.English;
+        AdsManager.UpdateIdleTimer();
     }
 
     public void Dispose()

@@ -45,6 +45,10 @@ public class StartTests : EngineTest
         Assert.True(settings.btnLevelEditor.interactable);
         Assert.False(bar.btnSettings.interactable);
         Assert.Equal("", settings.textAwsId.text);
+        settings.OnSyncData();
+        Assert.Null(UIManager.GetUI(UIType.UILoaddingSync));
+        UserInfo.SaveLevelStar(0, 0, 1);
+        Assert.Equal("", CognitoSyncManagerSample.GetLevelInfo());
 
         settings.OnChangeLanguage();
         Assert.Equal(SystemLanguage.ChineseSimplified, Localization.Instance.CurrentLanguage);
