@@ -50,22 +50,15 @@ namespace Amazon.CognitoIdentity
     public class IdentityState
     {
         public string IdentityId { get; private set; }
-        public string ProviderName { get; private set; }
-        public string Token { get; private set; }
-        public bool FromCache { get; private set; }
-        public IdentityState(string identityId, string providerName, string token, bool fromCache)
-        {
-            IdentityId = identityId; ProviderName = providerName; Token = token; FromCache = fromCache;
-        }
+        public IdentityState(string identityId, string providerName, string token, bool fromCache) { IdentityId = identityId; }
     }
 
     public class CognitoAWSCredentials
     {
         readonly object refreshLock = new object();
         volatile string identityId;
-        public string IdentityPoolId { get; private set; }
 
-        public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region) { IdentityPoolId = identityPoolId; }
+        public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region) { }
 
         protected virtual IdentityState RefreshIdentity() { throw new InvalidOperationException("no identity provider"); }
 
@@ -104,7 +97,6 @@ namespace Amazon.CognitoSync.SyncManager
     public class SyncConflict
     {
         public Record RemoteRecord { get; internal set; }
-        public Record LocalRecord { get; internal set; }
         public Record ResolveWithRemoteRecord() { return new Record { Key = RemoteRecord.Key, Value = RemoteRecord.Value, SyncCount = RemoteRecord.SyncCount }; }
     }
 
@@ -188,7 +180,7 @@ namespace Amazon.CognitoSync.SyncManager
             {
                 if (!cloud.TryGetValue(cloudKey, out var remote)) cloud[cloudKey] = remote = new Dictionary<string, Record>();
                 conflicts = records.Values.Where(r => r.IsModified && remote.ContainsKey(r.Key) && remote[r.Key].SyncCount > r.SyncCount && remote[r.Key].Value != r.Value)
-                    .Select(r => new SyncConflict { LocalRecord = r, RemoteRecord = remote[r.Key] }).ToList();
+                    .Select(r => new SyncConflict { RemoteRecord = remote[r.Key] }).ToList();
                 if (conflicts.Count == 0)
                 {
                     foreach (var r in records.Values.Where(r => r.IsModified).ToList())

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
     {
@@ -37,7 +36,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         protected override void Reset() { calls = new List<UnityAction>(); }
         public void Invoke()
         {
@@ -48,14 +46,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        protected override void Reset() { calls = new List<UnityAction<T0>>(); }
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(arg0);
-            foreach (var c in calls.ToArray()) c(arg0);
-        }
+        protected override void Reset() { }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { return !request.IsCompleted; } }
-        public bool isDone { get { return request.IsCompleted; } }
-        public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
         public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
     }
 }
