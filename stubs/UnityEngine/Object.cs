@@ -268,9 +268,9 @@ namespace UnityEngine
 
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
         {
-            bool engine = src.GetType().Assembly == typeof(Object).Assembly;
             for (var t = src.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
             {
+                bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
