@@ -65,6 +65,7 @@ namespace FYUI
                 }
                 ui = GameObject.Instantiate(prefab, GetCanvas(canvasType)).GetComponent<UIBase>();
                 ui.type = type;
+                ui.name = type.ToString();
                 dicUIs[type] = ui;
                 dicCanvasTypes[type] = canvasType;
             }

@@ -302,7 +302,6 @@ public class FrameworkTests : EngineTest
     [Fact]
     public void UIManagerReusesScreensClosesPopupsAndReportsAMissingPrefab()
     {
-        Scene.Screens();
         var settings = UIManager.OpenUI(UIType.UIReward, CanvasType.UIPopup);
         Assert.Same(settings, UIManager.OpenUI(UIType.UIReward, CanvasType.UIPopup));
         var bar = UIManager.OpenUI(UIType.UITopBar, CanvasType.Normal);
@@ -316,7 +315,7 @@ public class FrameworkTests : EngineTest
         Assert.True(bar == null);
 
         Player.Reset();
-        Assert.Null(UIManager.OpenUI(UIType.UIWin, CanvasType.UIPopup));
-        Assert.Contains("UIManager OpenUI error:UIWin", Player.errors);
+        Assert.Null(UIManager.OpenUI((UIType)(-1), CanvasType.UIPopup));
+        Assert.Contains("UIManager OpenUI error:-1", Player.errors);
     }
 }

@@ -47,7 +47,6 @@ public class GameTests : EngineTest
         Scene.Boot().OnUIStart();
         var map = (UILevelMap)UIManager.OpenUI(UIType.UILevelMap, CanvasType.Normal);
         Player.Step();
-        var target = new GameObject(Game.FIREWORK_TARGET);
         map.TsGrid[0].Find("GridLevel/LevelItem (1)").GetComponent<Button>().onClick.Invoke();
         Player.Step();
         Assert.Equal(0, Game.Instance().CurLevel);

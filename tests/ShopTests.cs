@@ -20,8 +20,6 @@ public class ShopTests : EngineTest
     [Fact]
     public void BuyingRemoveAdsUnpaidFailsAndAdsStay()
     {
-        Scene.Screens();
-        Scene.Units();
         new GameObject("Main").AddComponent<Main>();
         var item = ((UIShop)UIManager.OpenUI(UIType.UIShop, CanvasType.Normal)).itemRemoveAds;
         item.purchaseButton.onClick.Invoke();

@@ -1,5 +1,6 @@
 // Stand-in for Unity's static services: Time, Input, Application, Screen, SystemInfo, Debug (standard output),
-// Resources (files under Resources/ beside the assembly, and the assets the host added) and PlayerPrefs (a file).
+// Resources (files under Resources/ beside the assembly, read once and kept, and the assets the host added) and
+// PlayerPrefs (a file).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,9 +65,17 @@ namespace UnityEngine
     {
         static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
+        // A prefab file becomes a GameObject asset, an empty art file a named clip, any other file a TextAsset.
         static Object FromFile(string file)
         {
-            return new TextAsset { name = Path.GetFileNameWithoutExtension(file), bytes = File.ReadAllBytes(file) };
+            string name = Path.GetFileNameWithoutExtension(file);
+            switch (Path.GetExtension(file))
+            {
+                case ".prefab": return PrefabReader.Read(file);
+                case ".wav": return new AudioClip { name = name };
+                case ".mp4": return new Video.VideoClip { name = name };
+                default: return new TextAsset { name = name, bytes = File.ReadAllBytes(file) };
+            }
         }
 
         static object As(Object asset, Type type)
@@ -78,19 +87,22 @@ namespace UnityEngine
         public static Object Load(string path) { return Load<Object>(path); }
         public static T Load<T>(string path) where T : Object
         {
-            if (Player.assets.TryGetValue(path, out var asset)) return (T)As(asset, typeof(T));
-            var dir = Path.GetDirectoryName(Path.Combine(Folder, path));
-            if (!Directory.Exists(dir)) return null;
-            var file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
-            return file == null ? null : (T)As(FromFile(file), typeof(T));
+            if (!Player.assets.TryGetValue(path, out var asset))
+            {
+                var dir = Path.GetDirectoryName(Path.Combine(Folder, path));
+                var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+                if (file == null) return null;
+                Player.assets[path] = asset = FromFile(file);
+            }
+            return (T)As(asset, typeof(T));
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            var found = Player.assets.Where(a => a.Key.StartsWith(path + "/")).Select(a => As(a.Value, typeof(T)));
             var dir = Path.Combine(Folder, path);
-            if (Directory.Exists(dir)) found = found.Concat(Directory.GetFiles(dir).Select(f => As(FromFile(f), typeof(T))));
-            return found.Where(o => o != null).Cast<T>().ToArray();
+            if (Directory.Exists(dir))
+                foreach (var file in Directory.GetFiles(dir)) Load(path + "/" + Path.GetFileNameWithoutExtension(file));
+            return Player.assets.Where(a => a.Key.StartsWith(path + "/")).Select(a => As(a.Value, typeof(T))).Where(o => o != null).Cast<T>().ToArray();
         }
     }
 

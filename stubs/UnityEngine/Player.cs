@@ -1,5 +1,6 @@
 // The host's part of the stand-in engine: what the Unity player does and has no public API for. It runs the
-// frames, holds the assets the host adds, the platform, the input held, the URL mapping and the Android calls.
+// frames, holds the assets the host adds, the platform, the input (held, and taps and typing on the screen), the
+// URL mapping and the Android calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -119,6 +120,52 @@ namespace UnityEngine
         }
 
         public static void ClickMouse(int button) { mouseDownNext.Add(button); }
+
+        // The player's input on the active object at a path: the first name through GameObject.Find, the rest
+        // through Transform.Find. Each returns what it could not do, or null.
+        static GameObject Find(string path)
+        {
+            var names = path.Split('/', 2);
+            var go = GameObject.Find(names[0]);
+            var t = go == null || names.Length == 1 ? go?.transform : go.transform.Find(names[1]);
+            return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+        }
+
+        // A tap: a Button's onClick, a Toggle flipped, or else OnMouseDown as Unity sends it to a tapped piece.
+        public static string Click(string path)
+        {
+            var go = Find(path);
+            if (go == null) return "no active object at " + path;
+            ClickMouse(0);
+            var widget = go.GetComponent<UI.Selectable>();
+            if (widget != null && !widget.interactable) return path + " is not interactable";
+            if (widget is UI.Button button) button.onClick.Invoke();
+            else if (widget is UI.Toggle toggle)
+            {
+                toggle.isOn = !toggle.isOn;
+                toggle.onValueChanged.Invoke(toggle.isOn);
+            }
+            else go.SendMessage("OnMouseDown");
+            return null;
+        }
+
+        public static string Type(string path, string text)
+        {
+            var field = Find(path)?.GetComponent<UI.InputField>();
+            if (field == null) return "no input field at " + path;
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+            return null;
+        }
+
+        public static string Slide(string path, float value)
+        {
+            var slider = Find(path)?.GetComponent<UI.Slider>();
+            if (slider == null) return "no slider at " + path;
+            slider.value = value;
+            slider.onValueChanged.Invoke(value);
+            return null;
+        }
         public static void SetFocus(bool focus) { Send("OnApplicationFocus", focus); }
 
         // Points a URL prefix the code names at another, so that a fixed address reaches this machine.

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.UI: the widgets keep what is set on them; a click is onClick.Invoke().
+// Stand-in for UnityEngine.UI: the widgets keep what is set on them; the player's input raises their events
+// (Player.Click, Type, Slide).
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -32,16 +33,22 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
+        public class ToggleEvent : UnityEvent<bool> { }
         public bool isOn;
+        public ToggleEvent onValueChanged = new ToggleEvent();
     }
 
     public class InputField : Selectable
     {
+        public class SubmitEvent : UnityEvent<string> { }
         public string text = "";
+        public SubmitEvent onEndEdit = new SubmitEvent();
     }
 
     public class Slider : Selectable
     {
+        public class SliderEvent : UnityEvent<float> { }
         public float value;
+        public SliderEvent onValueChanged = new SliderEvent();
     }
 }
