@@ -46,7 +46,7 @@ public class CloudTests : EngineTest
         Assert.Equal(id, settings.textAwsId.text);
         UserInfo.SaveLevelStar(0, 0, 3);
         Assert.StartsWith("30", CognitoSyncManagerSample.GetLevelInfo());
-        settings.OnSyncData();
+        Scene.Tap("UISettings/BtnSync");
         Until(() => Scene.UI<UIMessageBox>(UIType.UIConfirm)?.text.text == "Successfully synced for dataset:PlayerInfo");
 
         Install();

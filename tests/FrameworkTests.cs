@@ -35,7 +35,7 @@ public class FrameworkTests : EngineTest
         start.GetComponentInChildren<OnAniEventDispatch>().DispatchAniEvent(OnAniEventDispatch.ANI_EVENT_TYPE.FEI_XIANG);
         Assert.True(start.transform.Find("fxXiangBubble(Clone)").gameObject.activeSelf);
 
-        start.OnClickBtnStart();
+        Scene.Tap("UIStart/bgTop/BtnStart");
         Player.Step();
         Assert.True(Scene.UI<UILevelMap>(UIType.UILevelMap).IsOpen);
         Assert.True(Scene.UI<UITopBar>(UIType.UITopBar).IsOpen);
@@ -84,20 +84,18 @@ public class FrameworkTests : EngineTest
         var map = OpenLevelMap();
         Assert.True(map.TsChapterPageDots[1].isOn);
         Assert.Equal("Chapter 2", map.TextChapter.text);
-        map.OnBtnChapterArrow(1);
+        Scene.Tap("UILevelMap/BtnChapterRight");
         Player.Run(1, 0.1f);
         Assert.True(map.TsChapterPageDots[2].isOn);
-        map.OnBtnChapterArrow(1);
+        Scene.Tap("UILevelMap/BtnChapterRight");
         Player.Run(1, 0.1f);
         Assert.False(map.TsChapterRight.gameObject.activeSelf);
-        map.OnBtnChapterArrow(1);
-        Player.Run(1, 0.1f);
         Assert.Equal("Chapter 4", map.TextChapter.text);
         Localization.Instance.CurrentLanguage = SystemLanguage.ChineseSimplified;
         Assert.Equal("章节 4", map.TextChapter.text);
         for (int i = 0; i < 3; i++)
         {
-            map.OnBtnChapterArrow(-1);
+            Scene.Tap("UILevelMap/BtnChapterLeft");
             Player.Run(1, 0.1f);
         }
         Assert.False(map.TsChapterLeft.gameObject.activeSelf);
@@ -108,13 +106,13 @@ public class FrameworkTests : EngineTest
     public void LevelMapChangesModeAfterTheRewindAndRewardsTheLastLevelOnce()
     {
         var map = OpenLevelMap();
-        map.OnChangeMode(1);
+        Scene.Tap("UILevelMap/BtnModeExtra");
         Assert.Same(map.LevelGridSprite[1], Item(map, 0, 1).GetComponent<Image>().sprite);
         Assert.True(map.TextChapterTips[1].gameObject.activeSelf);
         Assert.False(map.TextChapterTips[0].gameObject.activeSelf);
         Assert.True(Scene.UI<UIStart>(UIType.UIStart).bgFx.activeSelf);
 
-        map.OnChangeMode(0);
+        Scene.Tap("UILevelMap/BtnModeNormal");
         for (int i = 0; i < 48; i++) UserInfo.SaveLevelStar(i, 0, 2);
         UIManager.OpenUI(UIType.UILevelMap, CanvasType.Normal, new GameResult(47, true));
         Player.Run(2, 0.1f);
@@ -137,11 +135,11 @@ public class FrameworkTests : EngineTest
         Assert.True(guide.Vp.isPlaying);
         for (int step = 2; step <= 3; step++)
         {
-            guide.ShowNextStep();
+            Scene.Tap("UIGuide/Panel/BtnNext");
             Player.Run(1.1f, 0.1f);
             Assert.Equal(DataManager.GetText("GuideDes_" + step), guide.TextDes.text);
         }
-        guide.ShowNextStep();
+        Scene.Tap("UIGuide/Panel/BtnNext");
         Player.Run(0.5f, 0.1f);
         Assert.False(guide.IsOpen);
         Assert.False(guide.gameObject.activeSelf);
@@ -156,10 +154,12 @@ public class FrameworkTests : EngineTest
 
         int guideLevel = DataManager.GetGuideData(3).levelData.LevelId;
         for (int i = 0; i < guideLevel; i++) UserInfo.SaveLevelStar(i, 0, 1);
-        guide.DoClose();
+        Scene.Tap("UIGuide/Panel/BtnClose");
         UIManager.OpenUI(UIType.UIGuide, CanvasType.UIPopup);
         Assert.True(tab.GetComponent<Toggle>().interactable);
         Assert.False(tab.Find("ImageMask").gameObject.activeSelf);
+        Scene.Tap("UIGuide/Panel/Toggles/Toggle_3");
+        Assert.Equal(DataManager.GetText("GuideDes_3"), guide.TextDes.text);
     }
 
     [Fact]
@@ -175,9 +175,9 @@ public class FrameworkTests : EngineTest
         Assert.True(bar.objBtnRetry.activeSelf && bar.aniBtnExit.gameObject.activeSelf);
         bar.ShowBtnInBattle(false);
         Assert.False(bar.objBtnRetry.activeSelf);
-        bar.OnClickBtnGuide();
+        Scene.Tap("UITopBar/BtnGuide");
         Assert.True(UIManager.GetUI(UIType.UIHintAtHomePage).IsOpen);
-        bar.OnClickBtnRemoveAds();
+        Scene.Tap("UITopBar/BtnRemoveAds");
         Assert.True(UIManager.GetUI(UIType.UIShop).IsOpen);
     }
 

@@ -19,7 +19,7 @@ public class GameTests : EngineTest
     static void Move(int fromX, int fromY, int toX, int toY, float seconds = 1)
     {
         At(fromX, fromY).gameObject.SendMessage("OnMouseDown");
-        Scene.UI<UIGame>(UIType.UIGame).OnClickGrid(toY * Game.MAP_X_MAX + toX);
+        Scene.Tap("UIGame/Grids/" + (toY * Game.MAP_X_MAX + toX));
         Player.Run(seconds, 0.05f);
     }
 
@@ -45,9 +45,10 @@ public class GameTests : EngineTest
     public void LevelFromTheMapIsWonWithStarsSavedAndShown()
     {
         Scene.Boot().OnUIStart();
-        var map = (UILevelMap)UIManager.OpenUI(UIType.UILevelMap, CanvasType.Normal);
+        Scene.Tap("UIStart/bgTop/BtnStart");
+        var map = Scene.UI<UILevelMap>(UIType.UILevelMap);
         Player.Step();
-        map.TsGrid[0].Find("GridLevel/LevelItem (1)").GetComponent<Button>().onClick.Invoke();
+        Scene.Tap("UILevelMap/PanelLevel/Grid0/GridLevel/LevelItem (1)");
         Player.Step();
         Assert.Equal(0, Game.Instance().CurLevel);
         Assert.True(UIManager.GetUI(UIType.UIGuide).IsOpen);
@@ -70,17 +71,18 @@ public class GameTests : EngineTest
         Assert.Equal("3", win.star.text);
         Assert.True(win.titleStars[2].gameObject.activeSelf);
 
-        win.OnClickBtnNextLevel();
+        Scene.Tap("UIWin/BtnNextLevel");
         Player.Step();
         Assert.Equal(1, Game.Instance().CurLevel);
         Assert.False(win.IsOpen);
-        win.OnClickBtnRestart();
+        Scene.Tap("UITopBar/BtnRetry");
         Player.Step();
         Assert.Equal(1, Game.Instance().CurLevel);
-        win.OnClickBtnReturn();
+        Scene.Tap("UITopBar/BtnExit");
         Player.Step();
         Assert.Null(Game.Instance());
         Assert.True(map.IsOpen);
+        Assert.True(map.TsGrid[0].Find("GridLevel/LevelItem (1)/Image").gameObject.activeSelf);
     }
 
     [Fact]
@@ -96,23 +98,23 @@ public class GameTests : EngineTest
         var lose = Scene.UI<UILose>(UIType.UILose);
         Assert.True(lose.IsOpen);
 
-        lose.OnClickBtnGuide();
+        Scene.Tap("UILose/BtnGuide");
         var guide = Scene.UI<UIGuide>(UIType.UIGuide);
         Player.Step();
         Assert.Same(Resources.Load<UnityEngine.Video.VideoClip>("LevelMovie/levelVideo_2"), guide.Vp.clip);
         Assert.False(guide.Vp.isPlaying);
         Assert.True(guide.BtnLevelClearance.interactable);
-        guide.OnBtnWatchAds();
+        Scene.Tap("UIGuide/Panel/BtnLevelClearance");
         Assert.True(guide.Vp.isPlaying);
         Assert.True(UserInfo.CheckLevelHint(1));
         Assert.Equal("Hint unlocked", guide.TextLevelClearance.text);
         Assert.Contains("ShowVideoAd", Player.androidCalls);
 
-        lose.OnClickBtnRestart();
+        Scene.Tap("UILose/BtnRestart");
         Player.Step();
         Assert.Equal(Unit.SIDE_TYPE.My, At(6, 5).side);
         Assert.Equal(0, Game.Instance().CurStep);
-        lose.OnClickBtnReturn();
+        Scene.Tap("UIGame/BtnReturn");
         Player.Step();
         Assert.Null(Game.Instance());
         Assert.True(UIManager.GetUI(UIType.UILevelMap).IsOpen);
@@ -193,35 +195,32 @@ public class GameTests : EngineTest
         string toast() => Scene.UI<UIMessageBox>(UIType.UIToastBox).text.text;
         foreach (var bad in new[] { ("01", "This map code is not valid."), ("000w", "The map needs a castle."), ("000_", "The map needs at least one of your pieces.") })
         {
-            editor.inputCodeInput.text = bad.Item1;
-            editor.OnInputMapCode();
+            Assert.Null(Player.Type("UIMapEdit/InputCodeInput", bad.Item1));
             Assert.Equal(bad.Item2, toast());
         }
-        editor.inputCodeInput.text = "042a_fwjO";
-        editor.OnInputMapCode();
+        Assert.Null(Player.Type("UIMapEdit/InputCodeInput", "042a_fwjO"));
         Player.Run(0.3f);
         Assert.Equal(Unit.UNIT_TYPE.Castle, At(2, 1).type);
         Assert.Equal("4", editor.inputStar2.text);
-        editor.inputStar3.text = "6";
-        editor.OnStar3ValueEnd();
+        Assert.Null(Player.Type("UIMapEdit/InputStar3", "6"));
         Assert.Equal("6", editor.inputStar2.text);
         Assert.Equal("066a_fwjO", editor.inputCode.text);
         At(2, 3).gameObject.SendMessage("OnMouseDown");
         editor.OnClickGrid(2 * 8 + 2);
         Assert.Equal(0, Game.Instance().CurStep);
 
-        editor.OnShareMapCode();
+        Scene.Tap("UIMapEdit/BtnShare");
         Player.Step();
         var png = File.ReadAllBytes(Application.persistentDataPath + "/onMobileSavedScreen.png");
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
         Assert.Equal("066a_fwjO", editor.GetComponent<cn.sharesdk.unity3d.ShareSDK>().lastShared["text"]);
 
-        editor.OnMapTest();
+        Scene.Tap("UIMapEdit/BtnTest");
         Player.Run(0.3f);
         Assert.Equal(-2, Game.Instance().CurLevel);
         Move(2, 3, 2, 2);
         Assert.Equal(1, Game.Instance().CurStep);
-        Scene.UI<UIGame>(UIType.UIGame).OnClickBtnReturn();
+        Scene.Tap("UIGame/BtnReturn");
         Player.Run(0.3f);
         Assert.Equal(-1, Game.Instance().CurLevel);
         Assert.Equal("066a_fwjO", Scene.UI<UIMapEdit>(UIType.UIMapEdit).inputCode.text);

@@ -1,5 +1,6 @@
 using FYUI;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// The start as the player makes it, and the screens it opened.
@@ -12,6 +13,12 @@ public static class Scene
         var main = new GameObject("Main").AddComponent<Main>();
         Player.Step();
         return main;
+    }
+
+    // The player's tap on the object at a path, as examples/Player hands it on.
+    public static void Tap(string path)
+    {
+        Assert.Null(Player.Click(path));
     }
 
     public static T UI<T>(UIType type) where T : UIBase

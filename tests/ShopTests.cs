@@ -22,10 +22,10 @@ public class ShopTests : EngineTest
     {
         new GameObject("Main").AddComponent<Main>();
         var item = ((UIShop)UIManager.OpenUI(UIType.UIShop, CanvasType.Normal)).itemRemoveAds;
-        item.purchaseButton.onClick.Invoke();
+        Scene.Tap("UIShop/ItemRemoveAds/BtnBuy");
         Assert.Equal("The store is not ready yet.", Confirm());
         Player.Step();
-        item.purchaseButton.onClick.Invoke();
+        Scene.Tap("UIShop/ItemRemoveAds/BtnBuy");
         Assert.True(UIManager.GetUI(UIType.UIWaiting).IsOpen);
         Player.Step();
         Assert.False(UIManager.GetUI(UIType.UIWaiting).IsOpen);
@@ -37,7 +37,7 @@ public class ShopTests : EngineTest
         Assert.Contains("ShowBannerAd", Player.androidCalls);
 
         item.m_ProductID = "gold";
-        item.purchaseButton.onClick.Invoke();
+        Scene.Tap("UIShop/ItemRemoveAds/BtnBuy");
         Assert.Equal("This product can't be bought: gold", Confirm());
     }
 
@@ -45,10 +45,10 @@ public class ShopTests : EngineTest
     public void APaidPurchaseMarksItBoughtAndSilencesTheAds()
     {
         Scene.Boot();
-        AppStore.MarkPaid("remove_ads");
         var item = OpenShop().itemRemoveAds;
+        AppStore.MarkPaid("remove_ads");
         Player.androidCalls.Clear();
-        item.purchaseButton.onClick.Invoke();
+        Scene.Tap("UIShop/ItemRemoveAds/BtnBuy");
         Player.Step();
         Assert.True(item.ImageBuyed.activeSelf);
         Assert.False(item.purchaseButton.gameObject.activeSelf);
@@ -68,11 +68,11 @@ public class ShopTests : EngineTest
         Player.platform = RuntimePlatform.IPhonePlayer;
         var shop = OpenShop();
         Assert.True(shop.objRestoreButton.activeSelf);
-        shop.OnButtonRestore();
+        Scene.Tap("UIShop/BtnRestore");
         Player.Step();
         Assert.Equal("Nothing was restored.", Confirm());
         AppStore.MarkPaid("remove_ads");
-        shop.OnButtonRestore();
+        Scene.Tap("UIShop/BtnRestore");
         Player.Step();
         Assert.Equal("Your purchases are restored.", Confirm());
         Assert.True(shop.itemRemoveAds.ImageBuyed.activeSelf);

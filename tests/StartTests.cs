@@ -26,8 +26,7 @@ public class StartTests : EngineTest
         var startup = UIManager.GetUI(UIType.UIStartup);
         Assert.True(startup.IsOpen);
 
-        Player.Step();
-        UIStartup.Instance.OnPlayOver();
+        Player.Run(2.1f);
         Assert.False(startup.IsOpen);
         Assert.True(UIManager.GetUI(UIType.UIStart).IsOpen);
         Assert.True(UIManager.GetUI(UIType.UIBottomBar).IsOpen);
@@ -38,39 +37,39 @@ public class StartTests : EngineTest
     {
         Scene.Boot().OnUIStart();
         var bar = Scene.UI<UIBottomBar>(UIType.UIBottomBar);
-        bar.OnClickBtnGuide();
+        Scene.Tap("UIBottomBar/BtnGuide");
         Assert.True(UIManager.GetUI(UIType.UIGuide).IsOpen);
-        bar.OnClickBtnSettings();
+        Scene.Tap("UIBottomBar/BtnSettings");
         var settings = Scene.UI<UISettings>(UIType.UISettings);
         Assert.True(settings.btnLevelEditor.interactable);
         Assert.False(bar.btnSettings.interactable);
         Assert.Equal("", settings.textAwsId.text);
-        settings.OnSyncData();
+        Scene.Tap("UISettings/BtnSync");
         Assert.Null(UIManager.GetUI(UIType.UILoaddingSync));
         UserInfo.SaveLevelStar(0, 0, 1);
         Assert.Equal("", CognitoSyncManagerSample.GetLevelInfo());
 
-        settings.OnChangeLanguage();
+        Scene.Tap("UISettings/ToggleLanguage");
         Assert.Equal(SystemLanguage.ChineseSimplified, Localization.Instance.CurrentLanguage);
         Assert.Equal("Chinese", UserInfo.GetLanguageInfo());
-        settings.OnChangeLanguage();
+        Scene.Tap("UISettings/ToggleLanguage");
         Assert.Equal("English", UserInfo.GetLanguageInfo());
-        settings.sliderSound.value = 0.4f;
-        settings.OnChangeSoundVolume();
+        Assert.Null(Player.Slide("UISettings/SliderSound", 0.4f));
         Assert.Equal(0.4f, AudioListener.volume);
         Assert.Equal(1f, UserInfo.GetVolume());
-        settings.Close();
+        Scene.Tap("UISettings/BtnClose");
         Assert.Equal(0.4f, UserInfo.GetVolume());
         Assert.True(bar.btnSettings.interactable);
 
-        settings.GoToStudioLink();
-        settings.OnReview();
+        Scene.Tap("UIBottomBar/BtnSettings");
+        Scene.Tap("UISettings/BtnStudio");
+        Scene.Tap("UISettings/BtnReview");
         Assert.Equal(new[] { Main.StudioLink, Main.StudioGameLink }, Player.openedUrls);
-        settings.OnClickBtnLevelEditor();
+        Scene.Tap("UISettings/BtnLevelEditor");
         Assert.True(UIManager.GetUI(UIType.UIMapEdit).IsOpen);
         bar.OnClickBtnSettings();
         Assert.False(settings.btnLevelEditor.interactable);
-        settings.OnQuit();
+        Scene.Tap("UISettings/BtnQuit");
         Assert.True(Player.quitRequested);
     }
 }
