@@ -75,7 +75,7 @@ public class GameTests : EngineTest
         Player.Step();
         Assert.Equal(1, Game.Instance().CurLevel);
         Assert.False(win.IsOpen);
-        Scene.Tap("UITopBar/BtnRetry");
+        Scene.Tap("UIGame/BtnRestart");
         Player.Step();
         Assert.Equal(1, Game.Instance().CurLevel);
         Scene.Tap("UITopBar/BtnExit");
