@@ -4,7 +4,6 @@ using System.Linq;
 using FYUI;
 using GalroLin;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class GameTests : EngineTest
