@@ -92,7 +92,7 @@ public class GameTests : EngineTest
         Player.Step();
         var che = At(6, 5);
         Move(6, 5, 1, 5, 2);
-        Assert.True(che.IsDying);
+        Assert.True(che.IsDying && che == null);
         Assert.Equal(Unit.SIDE_TYPE.Opposite, At(1, 5).side);
         var lose = Scene.UI<UILose>(UIType.UILose);
         Assert.True(lose.IsOpen);
@@ -156,6 +156,7 @@ public class GameTests : EngineTest
         Move(0, 0, 1, 0, 2);
         Assert.Equal(1, game.CurStep);
         Assert.True(ma.IsDying && ma.animator.GetBool("die"));
+        Assert.True(ma == null && shi == null);
         Assert.True(shi.IsDying);
         Assert.Equal(Unit.UNIT_TYPE.Bing, At(7, 9).type);
         Assert.Equal(Unit.UNIT_TYPE.Che, At(3, 6).type);

@@ -1,19 +1,48 @@
 // Stand-ins for Unity's built-in components and assets. They keep what is set on them and draw or play nothing;
-// Rigidbody's relative torque changes angularVelocity, and Texture2D encodes a real PNG of its pixels.
+// an Animator's trigger raises the animation event its placeholder clip names (in the prefab file) after one short
+// clip length, Rigidbody's relative torque changes angularVelocity, and Texture2D encodes a real PNG of its pixels.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 
 namespace UnityEngine
 {
+    // The clips are art and not here. A trigger whose placeholder clip raises an animation event has it in clipEvents,
+    // "trigger:Method(argument)"; as in Unity, the clip calls the method on the animator's own object at its end,
+    // clipLength after the trigger.
     public class Animator : Behaviour
     {
+        const float clipLength = 0.5f;
         Dictionary<string, bool> parameters = new Dictionary<string, bool>();
+        List<(float at, string method, string argument)> playing = new List<(float, string, string)>();
+        public string[] clipEvents = new string[0];
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v; }
-        public void SetTrigger(string name) { parameters[name] = true; }
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            foreach (var e in clipEvents.Where(e => e.StartsWith(name + ":")))
+            {
+                var call = e.Substring(name.Length + 1).TrimEnd(')').Split('(');
+                playing.Add((Time.time + clipLength, call[0], call[1]));
+            }
+        }
+
+        internal void RaiseEvents()
+        {
+            foreach (var e in playing.Where(e => Time.time >= e.at).ToArray())
+            {
+                playing.Remove(e);
+                foreach (var c in gameObject.components.ToArray())
+                {
+                    var type = c.GetType().GetMethod(e.method)?.GetParameters()[0].ParameterType;
+                    if (type != null) Lifecycle.Call(c, e.method, type.IsEnum ? Enum.Parse(type, e.argument) : Convert.ChangeType(e.argument, type, CultureInfo.InvariantCulture));
+                }
+            }
+        }
     }
 
     public class AudioClip : Object { }

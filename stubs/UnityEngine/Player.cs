@@ -37,7 +37,8 @@ namespace UnityEngine
             foreach (var child in go.transform.children) RegisterTree(child.gameObject);
         }
 
-        // Runs one frame of the given length: Start, Update, coroutines, LateUpdate, end of frame, destroys.
+        // Runs one frame of the given length: Start, Update, coroutines, animation events, LateUpdate, end of frame,
+        // destroys.
         public static void Step(float seconds = 1 / 60f)
         {
             frame++;
@@ -54,6 +55,8 @@ namespace UnityEngine
                 }
             Send("Update");
             RunCoroutines(false);
+            foreach (var a in behaviours.OfType<Animator>().ToArray())
+                if (a.isActiveAndEnabled) a.RaiseEvents();
             Send("LateUpdate");
             RunCoroutines(true);
             mouseDown.Clear();
