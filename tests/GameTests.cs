@@ -17,7 +17,7 @@ public class GameTests : EngineTest
 
     static void Move(int fromX, int fromY, int toX, int toY, float seconds = 1)
     {
-        At(fromX, fromY).gameObject.SendMessage("OnMouseDown");
+        Scene.Tap("UIGame/Grids/" + (fromY * Game.MAP_X_MAX + fromX));
         Scene.Tap("UIGame/Grids/" + (toY * Game.MAP_X_MAX + toX));
         Player.Run(seconds, 0.05f);
     }

@@ -1,12 +1,15 @@
 // The start: the Unity player's part. It is the device (--platform, default the desktop), makes the first scene's
-// one object, a GameObject with Main, and hands on the player's input read from standard input, one command a
-// line, each followed by a frame:
+// one object, a GameObject with Main, gives the app focus after its first frame, and hands on the player's input
+// read from standard input, one command a line, each followed by a frame:
 //   wait S            runs S seconds of frames
 //   click PATH        taps the active object at PATH (the first name through GameObject.Find, the rest through
-//                     Transform.Find): a Button, a Toggle, or else a piece, which gets OnMouseDown
+//                     Transform.Find): a Button, a Toggle, or else a piece, which gets OnMouseDown; a tap on a board
+//                     square also reaches the piece standing there
 //   type PATH TEXT    types TEXT into an input field and ends the edit
 //   slide PATH VALUE  moves a slider
-//   show              prints the active objects of the open screens and the board, with their text
+//   focus false|true  the player leaves the app or comes back to it
+//   show              prints the active objects of the open screens and the board, with their text and the pieces'
+//                     squares
 // Then it runs frames until Application.Quit or the seconds given (default 5) pass. Frames keep to real time, as on a
 // device. The log goes to standard output.
 using System;
@@ -41,6 +44,8 @@ public static class PlayerHost
 
         clock.Restart();
         new GameObject("Main").AddComponent<Main>();
+        Frame();
+        Player.SetFocus(true);
         string line;
         while (!Player.quitRequested && (line = input.ReadLine()) != null)
         {
@@ -95,6 +100,10 @@ public static class PlayerHost
             case "slide":
                 if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number)) return "slide needs a path and a number: " + line;
                 return Player.Slide(path, number);
+            case "focus":
+                if (!bool.TryParse(rest, out bool focus)) return "focus needs true or false: " + line;
+                Player.SetFocus(focus);
+                return null;
             case "show":
                 Show();
                 return null;
@@ -120,7 +129,9 @@ public static class PlayerHost
                 }
                 string text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text;
                 Sprite sprite = t.GetComponent<Image>()?.sprite;
-                Console.WriteLine(path + (text != null ? ": " + text : "") + (sprite != null ? " [" + sprite.name + "]" : ""));
+                Unit unit = t.GetComponent<Unit>();
+                Console.WriteLine(path + (text != null ? ": " + text : "") + (sprite != null ? " [" + sprite.name + "]" : "")
+                    + (unit != null ? " at " + (unit.PosY * Game.MAP_X_MAX + unit.PosX) : ""));
             }
         }
     }

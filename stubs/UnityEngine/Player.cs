@@ -134,13 +134,21 @@ namespace UnityEngine
             return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
         }
 
-        // A tap: a Button's onClick, a Toggle flipped, or else OnMouseDown as Unity sends it to a tapped piece.
+        // A tap: a Button's onClick, a Toggle flipped, or else OnMouseDown as Unity sends it to a tapped piece. A tap on
+        // a widget also reaches, with OnMouseDown, what stands under it: the objects within tapReach of its position on
+        // both axes, as a finger on a board square hits the piece there (their colliders are art, not here).
+        const float tapReach = 0.5f;
         public static string Click(string path)
         {
             var go = Find(path);
             if (go == null) return "no active object at " + path;
             ClickMouse(0);
             var widget = go.GetComponent<UI.Selectable>();
+            var at = go.transform.position;
+            if (widget != null)
+                foreach (var hit in objects.Where(o => o != go && o.activeInHierarchy).ToArray())
+                    if (Math.Abs(hit.transform.position.x - at.x) < tapReach && Math.Abs(hit.transform.position.y - at.y) < tapReach)
+                        hit.SendMessage("OnMouseDown");
             if (widget != null && !widget.interactable) return path + " is not interactable";
             if (widget is UI.Button button) button.onClick.Invoke();
             else if (widget is UI.Toggle toggle)

@@ -1,8 +1,8 @@
 // The stand-in engine's prefab reader. A prefab is a text file under Resources/, one line an object, indented two
 // spaces a level: `Name: Component field=value Component field=a,b event=Method(arg) inactive`. A field belongs to
-// the component before it. An object or component field takes paths from the prefab's root, a field of another
-// asset type blank assets of the names given, an event a persistent listener on the nearest component at or above
-// its object that has the method, as the editor binds it.
+// the component before it; `Transform` names the object's own, and a Vector3 is `x,y`. An object or component field
+// takes paths from the prefab's root, a field of another asset type blank assets of the names given, an event a
+// persistent listener on the nearest component at or above its object that has the method, as the editor binds it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -31,7 +31,7 @@ namespace UnityEngine
                 {
                     int eq = token.IndexOf('=');
                     if (token == "inactive") go.SetActiveRaw(false);
-                    else if (eq < 0) component = go.AddComponent(FindType(token));
+                    else if (eq < 0) component = token == "Transform" ? go.transform : go.AddComponent(FindType(token));
                     else fields.Add((component, token.Substring(0, eq), token.Substring(eq + 1)));
                 }
             }
@@ -80,6 +80,11 @@ namespace UnityEngine
                 return asset;
             }
             if (type.IsEnum) return Enum.Parse(type, value);
+            if (type == typeof(Vector3))
+            {
+                var v = value.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                return new Vector3(v[0], v[1]);
+            }
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
