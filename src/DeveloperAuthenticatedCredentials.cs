@@ -35,7 +35,10 @@ public class DeveloperAuthenticatedCredentials : CognitoAWSCredentials
 			waitLock.Set();//release the lock here.
             // Runs on the main thread after the lock is released, so the dataset may be reopened
             // while RefreshIdentity is already returning.
-            CognitoSyncManagerSample.Instance.OnRefreshIdentity();
+            if (s != null)
+            {
+                CognitoSyncManagerSample.Instance.OnRefreshIdentity();
+            }
 		}));
 		waitLock.WaitOne ();//wait unit lock is released.
 		return state;
@@ -47,19 +50,27 @@ public class DeveloperAuthenticatedCredentials : CognitoAWSCredentials
 	IEnumerator ContactProvider(Action<IdentityState> callback)
 	{
 		// The provider is asked with the device alias. Its reply must be JSON with "IdentityId"
-		// and "Token" fields, or indexing them below fails.
+		// and "Token" fields, or no identity is handed on.
 		var www = new WWW("https://www.elnolin.example/login?id="+Uri.EscapeDataString(login));
         
         yield return www;
 
-        string response = www.text;
+        IdentityState state = null;
+        try
+        {
+            string response = www.text;
 
-        JsonData json = JsonMapper.ToObject(response);
+            JsonData json = JsonMapper.ToObject(response);
 
-        string identityId = json["IdentityId"].ToString();
-        string token = json["Token"].ToString();
+            string identityId = json["IdentityId"].ToString();
+            string token = json["Token"].ToString();
 
-        IdentityState state = new IdentityState(identityId, PROVIDER_NAME, token, false);
-		callback.Invoke(state);
+            state = new IdentityState(identityId, PROVIDER_NAME, token, false);
+        }
+        finally
+        {
+            // A failed login hands on no identity, and the waiting thread goes on.
+            callback.Invoke(state);
+        }
 	}
 }

@@ -8,13 +8,13 @@ public class LookAtCameraBehaviour : MonoBehaviour
 	
     void Update()
     {
-        if ( Camera.current == null )
+        if ( Camera.main == null )
             return;
         // Using its own height keeps the turn about the vertical axis, so the object never tilts
         // toward the camera.
         transform.LookAt(new Vector3(
-            Camera.current.transform.position.x,
+            Camera.main.transform.position.x,
             transform.position.y, 
-            Camera.current.transform.position.z));
+            Camera.main.transform.position.z));
     }
 }

@@ -170,9 +170,11 @@ public partial class UIMapEdit : UIGame
 
     public void OnStar3ValueEnd()
     {
-        // int.Parse throws on empty or non-numeric text. The range is clamped to 0..63 after
-        // parsing.
-        nStar3 = int.Parse(inputStar3.text);
+        // Empty or non-numeric text counts as 0. The range is clamped to 0..63 after parsing.
+        if (!int.TryParse(inputStar3.text, out nStar3))
+        {
+            inputStar3.text = "0";
+        }
         if (nStar3 > 63)
         {
             nStar3 = 63;
@@ -194,7 +196,10 @@ public partial class UIMapEdit : UIGame
 
     public void OnStar2ValueEnd()
     {
-        nStar2 = int.Parse(inputStar2.text);
+        if (!int.TryParse(inputStar2.text, out nStar2))
+        {
+            inputStar2.text = "0";
+        }
         if (nStar2 < nStar3)
         {
             nStar2 = nStar3;

@@ -12,13 +12,14 @@ public class UISettings : UIPopupBase
     public Slider sliderSound;
 
     public Text textAwsId;
+    private Coroutine getCredentialIdCoroutine;
     public override void Open(object parameterOpen = null)
     {
         base.Open(parameterOpen);
         // The level editor can only be opened from outside a level.
         btnLevelEditor.interactable = Game.Instance() == null;
         sliderSound.value = AudioListener.volume;
-        StartCoroutine(GetCredentialId());
+        getCredentialIdCoroutine = StartCoroutine(GetCredentialId());
     }
 
     private IEnumerator GetCredentialId()
@@ -82,7 +83,7 @@ public class UISettings : UIPopupBase
         // exits while this popup is open.
         base.Close();
         UserInfo.SaveVolume(AudioListener.volume);
-        StopCoroutine(GetCredentialId());
+        StopCoroutine(getCredentialIdCoroutine);
     }
 
     public void OnQuit()

@@ -105,8 +105,7 @@ public class Unit : MonoBehaviour, IComparable
     }
 
     /// <summary>
-    /// Orders by type ascending. Equal types return -1 rather than 0, so the order among same-type
-    /// units is not stable; a null or non-Unit argument throws.
+    /// Orders by type ascending; a null or non-Unit argument throws.
     /// </summary>
     public int CompareTo(object obj)
     {
@@ -120,6 +119,10 @@ public class Unit : MonoBehaviour, IComparable
             if (this.type > one.type)
             {
                 ret = 1;
+            }
+            else if (this.type == one.type)
+            {
+                ret = 0;
             }
             else {
                 ret = -1;
@@ -266,8 +269,9 @@ public class Unit : MonoBehaviour, IComparable
         }
 
         if (actionOverCall != null) {
-            actionOverCall ();
+            delActionOver call = actionOverCall;
             actionOverCall = null;
+            call ();
         }
     }
 

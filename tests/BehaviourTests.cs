@@ -40,7 +40,9 @@ public class BehaviourTests : EngineTest
         var look = Make<LookAtCameraBehaviour>();
         Player.Step();
         Near(Vector3.forward, look.transform.forward);
-        Make<Camera>("camera").transform.position = new Vector3(-3, 10, 0);
+        var camera = Make<Camera>("camera");
+        camera.transform.position = new Vector3(-3, 10, 0);
+        camera.gameObject.tag = "MainCamera";
         Player.Step();
         Near(new Vector3(-1, 0, 0), look.transform.forward);
     }

@@ -55,6 +55,17 @@ public class CloudTests : EngineTest
     }
 
     [Fact]
+    public void AFailedLoginEndsTheSyncAsAFailureAndLogsNoOneIn()
+    {
+        Player.platform = RuntimePlatform.IPhonePlayer;
+        Player.deviceUniqueIdentifier = device;
+        Player.MapUrl("https://www.elnolin.example/login?id=", server.Url);
+        Scene.Boot();
+        Until(() => Player.errors.Count == 2);
+        Assert.False(CognitoSyncManagerSample.Instance.isLogInGame);
+    }
+
+    [Fact]
     public void AConflictingRecordTakesTheRemoteValue()
     {
         Install();

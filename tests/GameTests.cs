@@ -225,5 +225,28 @@ public class GameTests : EngineTest
         Assert.Equal(-1, Game.Instance().CurLevel);
         Assert.Equal("066a_fwjO", Scene.UI<UIMapEdit>(UIType.UIMapEdit).inputCode.text);
         Assert.Equal(Unit.UNIT_TYPE.Bing, At(2, 3).type);
+        Assert.Null(Player.Type("UIMapEdit/InputStar3", ""));
+        Assert.Equal("060a_fwjO", Scene.UI<UIMapEdit>(UIType.UIMapEdit).inputCode.text);
+        Assert.Null(Player.Type("UIMapEdit/InputStar2", "x"));
+        Assert.Equal("0", Scene.UI<UIMapEdit>(UIType.UIMapEdit).inputStar2.text);
+        Assert.Equal("000a_fwjO", Scene.UI<UIMapEdit>(UIType.UIMapEdit).inputCode.text);
+        Assert.Empty(Player.errors);
+    }
+
+    [Fact]
+    public void AMoveStartedWhenAMoveEndsSignalsItsOwnEnd()
+    {
+        Play("042a_fwjO");
+        var bing = At(2, 3);
+        bool chainedOver = false;
+        bing.actionOverCall = () =>
+        {
+            bing.actionOverCall = () => chainedOver = true;
+            bing.MoveToPos(3, 2);
+        };
+        bing.MoveToPos(2, 2);
+        Player.Run(2, 0.05f);
+        Assert.True(chainedOver);
+        Assert.Same(bing, At(3, 2));
     }
 }

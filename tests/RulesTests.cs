@@ -20,6 +20,16 @@ public class RulesTests : EngineTest
     }
 
     [Fact]
+    public void UnitsOrderByTypeAndSameTypesAreEqual()
+    {
+        var bing = new GameObject().AddComponent<UnitBing>();
+        var che = new GameObject().AddComponent<UnitChe>();
+        Assert.Equal(0, bing.CompareTo(bing));
+        Assert.Equal(0, bing.CompareTo(new GameObject().AddComponent<UnitBing>()));
+        Assert.Equal(-che.CompareTo(bing), bing.CompareTo(che));
+    }
+
+    [Fact]
     public void DistanceCountsADiagonalStepAsOne()
     {
         Assert.Equal(2f, Int2.Distance(new Int2(4, 4), new Int2(5, 6)));

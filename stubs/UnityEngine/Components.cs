@@ -113,10 +113,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        // The camera drawing the frame: the stand-in draws through the first live, enabled camera.
-        public static Camera current
+        public static Camera main
         {
-            get { return Player.behaviours.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled); }
+            get { return Player.behaviours.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.gameObject.tag == "MainCamera"); }
         }
     }
 

@@ -46,6 +46,7 @@ namespace UnityEngine
         [NonSerialized] internal List<Component> components = new List<Component>();
         [NonSerialized] internal bool isAsset;
         bool m_Active = true;
+        public string tag = "Untagged";
         public Transform transform { get; private set; }
 
         public GameObject() : this("New Game Object") { }
@@ -154,7 +155,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { Player.coroutines.RemoveAll(c => c.routine == routine); }
+        public void StopCoroutine(Coroutine routine) { Player.coroutines.Remove(routine); }
     }
 
     internal static class Lifecycle
