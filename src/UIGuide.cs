@@ -105,10 +105,10 @@ public class UIGuide : UIPopupBase
             {
                 DoClose();
             });
-            UIBottomBar uIBottomBar = UIManager.GetUI(UIType.UIBottomBar) as UIBottomBar;
-            if (uIBottomBar != null)
+            UIBottomBar bottomBar = UIManager.GetUI(UIType.UIBottomBar) as UIBottomBar;
+            if (bottomBar != null)
             {
-                ObjPanel.transform.DOMove(uIBottomBar.GetObjBtnGuide().transform.position, 0.3f).SetEase(Ease.OutQuad);
+                ObjPanel.transform.DOMove(bottomBar.GetObjBtnGuide().transform.position, 0.3f).SetEase(Ease.OutQuad);
             }
         }
     }
@@ -179,15 +179,12 @@ public class UIGuide : UIPopupBase
             VpImage.SetActive(false);
         }
 
-        string t = DataManager.GetText("GuideUnitName_" + id.ToString());
-        string d = DataManager.GetText("GuideDes_" + id.ToString());
-        TextUnitName.text = t;
-        TextDes.text = d;
+        TextUnitName.text = DataManager.GetText("GuideUnitName_" + id.ToString());
+        TextDes.text = DataManager.GetText("GuideDes_" + id.ToString());
 
         if (isMandatory)
         {
-            string tit = DataManager.GetText("GuideTitle_" + id.ToString());
-            TextTitle.text = tit;
+            TextTitle.text = DataManager.GetText("GuideTitle_" + id.ToString());
             TextTitle.gameObject.SetActive(true);
             ObjContinueTip.SetActive(true);
             ObjToggles.SetActive(false);
@@ -249,7 +246,7 @@ public class UIGuide : UIPopupBase
         if (UserInfo.IsBuyedRemoveAds())
         {
             BtnLevelClearance.interactable = false;
-            TextLevelClearance.color = new Color((float)108 / 255f, (float)109 / 255f, (float)104 / 255f);
+            TextLevelClearance.color = new Color(108 / 255f, 109 / 255f, 104 / 255f);
             TextLevelClearance.text = DataManager.GetText("LevelClearanceAdsUnactive");
         }
         else
@@ -258,12 +255,12 @@ public class UIGuide : UIPopupBase
             if (b)
             {
                 TextLevelClearance.text = DataManager.GetText("LevelClearanceAdsUnactive");
-                TextLevelClearance.color = new Color((float)50 / 255f, (float)50 / 255f, (float)50 / 255f);
+                TextLevelClearance.color = new Color(50 / 255f, 50 / 255f, 50 / 255f);
             }
             else
             {
                 TextLevelClearance.text = DataManager.GetText("LevelClearanceAdsActived");
-                TextLevelClearance.color = new Color((float)108 / 255f, (float)109 / 255f, (float)104 / 255f);
+                TextLevelClearance.color = new Color(108 / 255f, 109 / 255f, 104 / 255f);
             }
         }
     }
