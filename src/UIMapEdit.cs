@@ -106,7 +106,7 @@ public partial class UIMapEdit : UIGame
                 }
                 else
                 {
-                    game.SetPosUnitInMapEditor(key % 8, key / 8, v);
+                    game.SetPosUnitInMapEditor(key % Game.MAP_X_MAX, key / Game.MAP_X_MAX, v);
                     ++key;
                 }
             }
@@ -118,7 +118,6 @@ public partial class UIMapEdit : UIGame
         string sStar3 = NDecimalSystem.ToBaseNStringInt(nStar3);
         string sStar2 = NDecimalSystem.ToBaseNStringInt(nStar2);
         string sNum = "0" + sStar2 + sStar3;
-        int n = 0;
         int nAppendNoneTmp = 0;
         for (int y = 0; y < Game.MAP_Y_MAX; ++y)
         {
@@ -137,29 +136,24 @@ public partial class UIMapEdit : UIGame
                         // emitted, so a gap of 70 is written as 31, 31, 8.
                         if (nAppendNoneTmp > 31)
                         {
-                            string s1 = NDecimalSystem.ToBaseNStringInt(31);
-                            sNum += s1;
+                            sNum += NDecimalSystem.ToBaseNStringInt(31);
                             nAppendNoneTmp -= 31;
                         }
                         if (nAppendNoneTmp > 31)
                         {
-                            string s1 = NDecimalSystem.ToBaseNStringInt(31);
-                            sNum += s1;
+                            sNum += NDecimalSystem.ToBaseNStringInt(31);
                             nAppendNoneTmp -= 31;
                         }
-                        string s2 = NDecimalSystem.ToBaseNStringInt(nAppendNoneTmp);
-                        sNum += s2;
+                        sNum += NDecimalSystem.ToBaseNStringInt(nAppendNoneTmp);
                     }
-                    string sCode = UnitManager.GetCode(unit);
-                    sNum += sCode;
+                    sNum += UnitManager.GetCode(unit);
                     nAppendNoneTmp = 0;
                 }
-                // Empty cells after the last unit are never written, so trailing space costs
-                // nothing in the code.
-                n++;
             }
         }
 
+        // Empty cells after the last unit are never written, so trailing space costs nothing in
+        // the code.
         inputCode.text = sNum;
     }
 
@@ -273,30 +267,25 @@ public partial class UIMapEdit : UIGame
     public void OnMapTest()
     {
         string mapCode = inputCode.text;
-        bool isVaild = VaildMapCode(mapCode);
-        if (isVaild)
+        if (VaildMapCode(mapCode))
         {
             UIManager.DestroyUI(type);
             UIManager.CloseAllPopupUI();
-            // Level -2 marks a test run of an editor map, while the settings screen starts the
-            // editor itself with -1.
-            int tmpLevel = -2;
-            UILevelMap.ChapterMode tmpMode = UILevelMap.ChapterMode.Normal;
             // The old game is destroyed before the new one is created 0.2 s later, so the two
             // never exist together.
             game.Destroy();
             TimerManager.SetTimeout(0.2f, () =>
             {
-                game = new Game(tmpLevel, tmpMode, mapCode);
+                // Level -2 marks a test run of an editor map, while the settings screen starts the
+                // editor itself with -1.
+                game = new Game(-2, UILevelMap.ChapterMode.Normal, mapCode);
             });
         }
     }
 
     public void OnShareMapCode()
     {
-        string s1 = inputCode.text;
-        bool isVaild = VaildMapCode(s1);
-        if (!isVaild)
+        if (!VaildMapCode(inputCode.text))
         {
             return;
         }
