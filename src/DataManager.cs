@@ -41,7 +41,7 @@ public class DataManager
         sLevelExtra.Close();
 
         levelGuideData = new Dictionary<int, LevelDataWithMode>();
-        int output;
+        int guideId;
         foreach (var item in levelData)
         {
             foreach (var item2 in item.Value)
@@ -54,14 +54,14 @@ public class DataManager
                     string[] guideids = item2.GuideCode.Split(new char[] { ',' });
                     foreach (string id in guideids)
                     {
-                        if (int.TryParse(id, out output))
+                        if (int.TryParse(id, out guideId))
                         {
                             LevelDataWithMode data = new LevelDataWithMode();
                             data.mode = item.Key;
                             data.levelData = item2;
                             // Add throws on a guide id repeated in any level of either mode, so
                             // guide ids must be unique across both files.
-                            levelGuideData.Add(output, data);
+                            levelGuideData.Add(guideId, data);
                         }
                     }
 
@@ -82,9 +82,9 @@ public class DataManager
     static void InitLocalzation()
     {
         TextAsset strLocalization = Resources.Load("Data/Localization") as TextAsset;
-        Stream sLevel = new MemoryStream(strLocalization.bytes);
-        XmlSerializer xsLevel = new XmlSerializer(typeof(LocalizationDataContainer));
-        var localizationList = xsLevel.Deserialize(sLevel) as LocalizationDataContainer;
+        Stream sLocalization = new MemoryStream(strLocalization.bytes);
+        XmlSerializer xsLocalization = new XmlSerializer(typeof(LocalizationDataContainer));
+        var localizationList = xsLocalization.Deserialize(sLocalization) as LocalizationDataContainer;
 
         dicLocalzationData = new Dictionary<string, LocalizationData>();
         foreach (var item in localizationList.LocalizationTexts)
@@ -93,7 +93,7 @@ public class DataManager
             dicLocalzationData.Add(item.id, item);
         }
 
-        sLevel.Close();
+        sLocalization.Close();
     }
 
     //LevelInfo

@@ -89,12 +89,12 @@ public class UILevelMap : UIBase
     private void InitUI()
     {
         FxLevelGridFocus.SetActive(false);
-        int curLevelCount = UserInfo.GetAllStarCount();
+        int allStarCount = UserInfo.GetAllStarCount();
         for (int i = 0; i < CHAPTER_COUNT_PER_MODE; ++i)
         {
             // A chapter unlocks by total stars, not by levels cleared. Chapter i needs at least
             // 12*i stars, so chapter 2 needs 24.
-            TsGrid[i].Find("ImageLockMask").gameObject.SetActive(curLevelCount < LEVEL_COUNT_PER_CHAPTER * i);
+            TsGrid[i].Find("ImageLockMask").gameObject.SetActive(allStarCount < LEVEL_COUNT_PER_CHAPTER * i);
             for (int j = 0; j < LEVEL_COUNT_PER_CHAPTER; ++j)
             {
                 int level = j + 1;
@@ -132,10 +132,10 @@ public class UILevelMap : UIBase
     {
         levelFocus = UserInfo.GetModeFocusLevel((int)curMode);
         FxLevelGridFocus.SetActive(false);
-        int curLevelCount = UserInfo.GetAllStarCount();
+        int allStarCount = UserInfo.GetAllStarCount();
         for (int i = 0; i < CHAPTER_COUNT_PER_MODE; ++i)
         {
-            TsGrid[i].Find("ImageLockMask").gameObject.SetActive(curLevelCount < LEVEL_COUNT_PER_CHAPTER * i);
+            TsGrid[i].Find("ImageLockMask").gameObject.SetActive(allStarCount < LEVEL_COUNT_PER_CHAPTER * i);
             for (int j = 0; j < LEVEL_COUNT_PER_CHAPTER; ++j)
             {
                 int level = j + 1;

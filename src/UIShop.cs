@@ -31,9 +31,9 @@ public class UIShop : UIPopupBase
     /// Reached through SendMessageUpwards from a purchase item; only "remove_ads" shows the tip and
     /// records the purchase.
     /// </summary>
-    public void OnPurchaseComplete(string m_ProductID)
+    public void OnPurchaseComplete(string productID)
     {
-        if (m_ProductID == "remove_ads")
+        if (productID == "remove_ads")
         {
             UIManager.OpenUI(FYUI.UIType.UIShopTip, CanvasType.IPadNormal, DataManager.GetText("PurchaseTipRemoveAdsBuySucess"));
             UserInfo.DoBuyedRemoveAds(true);
