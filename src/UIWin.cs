@@ -21,9 +21,8 @@ public class UIWin : UIPopupBase
         Game g = Game.Instance();
         if(g != null)
         {
-            int cur_step = g.CurStep;
             int cur_star = g.GetResultStar();
-            step.text = cur_step.ToString();
+            step.text = g.CurStep.ToString();
             star.text = cur_star.ToString();
             // Every star starts at zero scale, and only the first cur_star of them are active.
             for (int i = 0; i < titleStars.Length; i++)
@@ -32,7 +31,7 @@ public class UIWin : UIPopupBase
                 titleStars[i].gameObject.SetActive(i < cur_star);
             }
 
-            // On the final level, e.g. index 29 with 3 chapters of 10 levels, restart stays hidden
+            // On the final level, index 47 with 4 chapters of 12 levels, restart stays hidden
             // until all levels count as passed.
             if (g.CurLevel + 1 >= UILevelMap.CHAPTER_COUNT_PER_MODE * UILevelMap.LEVEL_COUNT_PER_CHAPTER && UserInfo.IsHasedPassedAllLevels() == false)
             {

@@ -52,8 +52,7 @@ public class UnitManager : MonoBehaviour {
             baseNCode |= 16;
         }
 
-        string str = NDecimalSystem.ToBaseNStringInt(baseNCode);
-        return str;
+        return NDecimalSystem.ToBaseNStringInt(baseNCode);
     }
 
     public static GameObject GetPrefab(string key) {
